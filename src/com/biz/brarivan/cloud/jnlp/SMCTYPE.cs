@@ -1,0 +1,9 @@
+namespace com.biz.brarivan.cloud.jnlp
+{
+    public enum SMCTYPE
+    {
+        OFF,
+        ON,
+        PILOT
+    }
+}

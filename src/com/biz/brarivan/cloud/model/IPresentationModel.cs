@@ -1,0 +1,7 @@
+namespace com.biz.brarivan.cloud.model
+{
+    public interface IPresentationModel
+    {
+        string getPrefString(string qualifier, string defvalue);
+    }
+}

@@ -1,0 +1,7 @@
+namespace com.biz.brarivan.cloud.model
+{
+    public interface IResources
+    {
+        string getString(string idres);
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+
+namespace launcher.Mac.helper
+{
+    public static class UriExtensions
+    {
+        private static readonly Regex Regex1 = new Regex(@"[?|&]([\w\.]+)=([^?|^&]+)");
+
+        public static IDictionary<string,string> ParseQueryString(this Uri uri)
+        {
+            Match m = Regex1.Match(uri.PathAndQuery);
+            var dict = new Dictionary<string,string>();
+            while (m.Success)
+            {
+                dict.Add(m.Groups[1].Value, m.Groups[2].Value);
+                m = m.NextMatch();
+            }
+            return dict;
+        }
+    }
+}
