@@ -650,7 +650,7 @@ namespace macapp
 			}
 		
 			byte[] bytes = new UTF8Encoding().GetBytes(jnlpuri + jnlpparams + jnlpname);
-			string applicationFileName = BitConverter.ToString(CryptoConfig.CreateFromName("MD5").ComputeHash(bytes)).Replace("-", string.Empty).ToLower();
+			string applicationFileName = BitConverter.ToString(((HashAlgorithm)CryptoConfig.CreateFromName("MD5")).ComputeHash(bytes)).Replace("-", string.Empty).ToLower();
 			
 			string jnlpFileNameWeb = System.IO.Path.Combine(brarivanAppPath, applicationFileName + ".web");
 
@@ -980,14 +980,14 @@ namespace macapp
 			
 			
 			if (vector.Count >= 2 && vector [0] != null && vector [1] != null) {
-				var result = SupportedJNLP.SupportedJNLPs.First(arg => arg.webapp.Equals(vector [0], StringComparison.OrdinalIgnoreCase) && arg.module.Equals(vector [1], StringComparison.OrdinalIgnoreCase));
+				var result = SupportedJNLP.SupportedJNLPs.FirstOrDefault(arg => arg.webapp.Equals(vector [0], StringComparison.OrdinalIgnoreCase) && arg.module.Equals(vector [1], StringComparison.OrdinalIgnoreCase));
 				if (result != null) {
 					jnlpmodule = result.getCopy(envtype, smctype, sslOff);
 					return true;
 				}
 			} 
 			if (vector.Count >= 1 && vector [0] != null) {
-				var result = SupportedJNLP.SupportedJNLPs.First(arg => arg.webapp.Equals(vector [0], StringComparison.OrdinalIgnoreCase) && arg.IsDefault);
+				var result = SupportedJNLP.SupportedJNLPs.FirstOrDefault(arg => arg.webapp.Equals(vector [0], StringComparison.OrdinalIgnoreCase) && arg.IsDefault);
 				if (result != null) {
 					jnlpmodule = result.getCopy(envtype, smctype, sslOff);
 					return true;
@@ -1054,7 +1054,7 @@ namespace macapp
 		private static void handleError(string error)
 		{
 			try {
-				Process.Start("https://redirect.vendor.example/?to=help&for=launcher&show=" + error);
+				Process.Start(new ProcessStartInfo("https://redirect.vendor.example/?to=help&for=launcher&show=" + error) { UseShellExecute = true });
 			} catch
 			{
 			}
@@ -1139,7 +1139,7 @@ namespace macapp
 				
 				if (readStatusInfo("status.info", out statuspage)) {
 					byte[] bytes = new UTF8Encoding().GetBytes(statuspage);
-					string statuspageFilename = BitConverter.ToString(CryptoConfig.CreateFromName("MD5").ComputeHash(bytes)).Replace("-", string.Empty).ToLower();
+					string statuspageFilename = BitConverter.ToString(((HashAlgorithm)CryptoConfig.CreateFromName("MD5")).ComputeHash(bytes)).Replace("-", string.Empty).ToLower();
 					NSFileManager nsFileManager = NSFileManager.DefaultManager;
 					String brarivanAppPath = nsFileManager.GetUrls(NSSearchPathDirectory.CachesDirectory, NSSearchPathDomain.User)[0].Path;
 					

@@ -90,6 +90,20 @@ namespace com.biz.brarivan.cloud.jnlp
         }
 
         /// <summary>
+        /// A catalogue entry known only by webapp and module, such as the settings and plugin
+        /// entries: no display name, images or servers.
+        /// </summary>
+        protected BrarivanJNLP(string webapp, string module)
+            : this(webapp, module, null, null, null, false, new UriSelector[0])
+        {
+        }
+
+        protected BrarivanJNLP(BrarivanJNLP ajnlp, ENVTYPE currentenv, SMCTYPE currentsmc)
+            : this(ajnlp, currentenv, currentsmc, false)
+        {
+        }
+
+        /// <summary>
         /// Protected so subclasses can copy the catalogue fields while choosing environment, SMC
         /// mode and SSL.
         /// </summary>

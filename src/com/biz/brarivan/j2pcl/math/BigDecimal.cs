@@ -50,6 +50,11 @@ namespace com.biz.brarivan.j2pcl.math
 		public virtual decimal decimalValue() { return this._val; }
 
 		/// <summary>
+		/// The value as plain decimal text in the invariant culture, never with an exponent.
+		/// </summary>
+		public virtual string toPlainString() { return this._val.ToString(CultureInfo.InvariantCulture); }
+
+		/// <summary>
 		/// The culture and style must be set before any parse. The static constructor runs before
 		/// ZERO and ONE are used, but neither of those parses a string.
 		/// </summary>
