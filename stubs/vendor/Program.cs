@@ -119,7 +119,11 @@ async Task Serve(Stream stream, Uri uri, Request request)
         {
             headers.Append("Content-Type: text/html; charset=utf-8\r\n");
             if (session == null)
-                headers.Append("Set-Cookie: JSESSIONID=" + Convert.ToHexString(RandomNumberGenerator.GetBytes(8)) + "; Path=/\r\n");
+            {
+                session = "JSESSIONID=" + Convert.ToHexString(RandomNumberGenerator.GetBytes(8));
+                headers.Append("Set-Cookie: " + session + "; Path=/\r\n");
+                line += " (new session " + session + ")";
+            }
         }
         Console.WriteLine(line + " -> " + status);
     }

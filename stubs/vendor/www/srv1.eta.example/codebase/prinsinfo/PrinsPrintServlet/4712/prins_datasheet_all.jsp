@@ -1,0 +1,8 @@
+<!DOCTYPE html>
+<html>
+<head><meta charset="utf-8"><title>Datasheet 4712 - Dinkel-Toastbrot 500 g</title></head>
+<body>
+<h1>Dinkel-Toastbrot 500 g</h1>
+<p>Product 4712: nutrients, allergens, additives and allergen codes, as the datasheet servlet shows them.</p>
+</body>
+</html>
