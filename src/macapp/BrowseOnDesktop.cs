@@ -8,6 +8,12 @@ using ObjCRuntime;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Text.RegularExpressions;
+using System.Net;
+using System.Text;
+using com.biz.brarivan.cloud.app;
+using com.biz.brarivan.cloud.beans;
+using com.biz.brarivan.cloud.model;
+using com.biz.brarivan.cloud.transactions;
 
 namespace macapp
 {
@@ -34,7 +40,7 @@ namespace macapp
     }
 
     [Register("BrowseOnDesktopController")]
-    public class BrowseOnDesktopController : NSWindowController
+    public class BrowseOnDesktopController : NSWindowController, IFoodApp, IUserCredentials, IResources, IPresentationModel
     {
         private static BrowseOnDesktopController _instance = null;
         private readonly string startUrl;
@@ -202,6 +208,40 @@ namespace macapp
             [Export ("complain:")]
             public void complain(NSObject id)
             {
+                try
+                {
+                    PRD prd = new PRD(_controller._prdid);
+                    MNCComplainBSP4MNCPane2Controller paneController = new MNCComplainBSP4MNCPane2Controller();
+                    NSAlert nsAlert = new NSAlert
+                    {
+                        MessageText = NSBundle.MainBundle.LocalizedString("action_menu_plb_ins_complain", ""),
+                        AccessoryView = paneController.View
+                    };
+                    nsAlert.AddButton(NSBundle.MainBundle.LocalizedString("action_menu_plb_ins_complain_send", ""));
+                    nsAlert.AddButton(NSBundle.MainBundle.LocalizedString("action_menu_plb_ins_complain_cancel", ""));
+                    if (nsAlert.RunModal() != 1000) //BUTTONCLICKED_SEND
+                    {
+                        return;
+                    }
+                    for (int ix = 0; ix < paneController.View.Checkboxes.Length; ix++)
+                    {
+                        prd.ComplainedAboutAttribute(ix + 1, paneController.View.Checkboxes[ix].State == NSCellStateValue.On);
+                    }
+                    prd.ComplainRemark = paneController.View.Remark.StringValue;
+                    string xml = new PRDXComplainXMLDocument(_controller).createXMLMessage(prd);
+                    if (xml != null)
+                    {
+                        using (WebClient webClient = new WebClient())
+                        {
+                            webClient.Headers[HttpRequestHeader.ContentType] = "text/xml; charset=ISO-8859-1";
+                            webClient.UploadData(FoodAppConstant.CODEBASE_ORDER, Encoding.GetEncoding("ISO-8859-1").GetBytes(xml));
+                        }
+                    }
+                }
+                catch (Exception e)
+                {
+                    _controller.handleException(e);
+                }
             }
             
             [Export ("compare:")]
@@ -390,6 +430,38 @@ namespace macapp
 		    }
 		}
 		
+		IUserCredentials IFoodApp.UserCredentials { get { return this; } }
+
+		IResources IFoodApp.Resources { get { return this; } }
+
+		IPresentationModel IFoodApp.PresentationModel { get { return this; } }
+
+		string IUserCredentials.usr
+		{
+			get { return _usr; }
+			set { _usr = value; }
+		}
+
+		public string getString(string idres)
+		{
+			return NSBundle.MainBundle.LocalizedString(idres, "");
+		}
+
+		public string getPrefString(string qualifier, string defvalue)
+		{
+			return NSUserDefaults.StandardUserDefaults.StringForKey(qualifier) ?? defvalue;
+		}
+
+		public void handleException(Exception exc)
+		{
+			NSAlert nsAlert = new NSAlert
+			{
+				InformativeText = exc.Message
+			};
+			nsAlert.AddButton("OK");
+			nsAlert.RunModal();
+		}
+
 		public void release()
 		{
 			_instance = null;

@@ -65,7 +65,7 @@ namespace AppKit
         /// </summary>
         public nint RunModal()
         {
-            Host.Print("alert: " + MessageText + (string.IsNullOrEmpty(InformativeText) ? "" : " | " + InformativeText));
+            Host.Print("alert: " + string.Join(" | ", new[] { MessageText, InformativeText }.Where(t => !string.IsNullOrEmpty(t))));
             foreach (var view in AccessoryView?.AllSubviews() ?? Enumerable.Empty<NSView>())
             {
                 if (view is NSButton box && box.ButtonType == NSButtonType.Switch)

@@ -31,6 +31,12 @@ namespace welmezo.Tests
 
         public string Home { get; }
 
+        /// <summary>Stops the vendor stand-in that this start runs on.</summary>
+        public void StopVendor()
+        {
+            Process.Start("pkill", new[] { "-P", process.Id.ToString(), "-f", "vendor.dll" }).WaitForExit();
+        }
+
         public string Output { get { lock (output) return string.Join("\n", output); } }
 
         public string CachesFolder { get { return Path.Combine(Home, "Library", "Caches", "welmezo"); } }
