@@ -117,11 +117,10 @@ namespace AppKit
 
     public class NSImage : NSObject
     {
-        public NSImage(string fileName) { FileName = fileName; }
-        internal string FileName { get; }
+        public NSImage(string fileName) { }
     }
 
-    public enum NSImageScale { ProportionallyDown, AxesIndependently, None, ProportionallyUpOrDown }
+    public enum NSImageScale { None = 2 }
 
     public class NSImageView : NSView
     {
@@ -130,9 +129,9 @@ namespace AppKit
         public NSImage Image { get; set; }
     }
 
-    public enum NSCellStateValue { Mixed = -1, Off = 0, On = 1 }
+    public enum NSCellStateValue { Off = 0, On = 1 }
 
-    public enum NSButtonType { MomentaryLightButton = 0, Switch = 3 }
+    public enum NSButtonType { Switch = 3 }
 
     public class NSButton : NSView
     {
@@ -157,7 +156,7 @@ namespace AppKit
         public CGRect Frame { get; } = new CGRect(0, 0, 1440, 900);
     }
 
-    public enum NSWindowLevel { Normal = 0, ScreenSaver = 1000 }
+    public enum NSWindowLevel { ScreenSaver = 1000 }
 
     public class NSWindow : NSObject
     {
@@ -169,11 +168,10 @@ namespace AppKit
         public NSToolbar Toolbar { get; set; }
         public NSScreen Screen { get; } = new NSScreen();
         public NSWindowLevel Level { get; set; }
-        public CGRect Frame { get; private set; }
 
         public event EventHandler WillClose;
 
-        public void SetFrame(CGRect frame, bool display) { Frame = frame; }
+        public void SetFrame(CGRect frame, bool display) { }
 
         public void MakeKeyAndOrderFront(NSObject sender)
         {
@@ -231,10 +229,7 @@ namespace AppKit
             get
             {
                 if (window == null && nibName != null)
-                {
-                    var nib = nibName;
-                    Nib.Load(nib, this, (outlet, obj) => { if (outlet == "window") window = (NSWindow)obj; });
-                }
+                    Nib.Load(nibName, this, (outlet, obj) => { if (outlet == "window") window = (NSWindow)obj; });
                 return window;
             }
         }
@@ -286,9 +281,8 @@ namespace AppKit
 
     public class NSToolbar : NSObject
     {
-        public NSToolbar(string identifier) { Identifier = identifier; }
+        public NSToolbar(string identifier) { }
 
-        public string Identifier { get; }
         public NSToolbarDelegate Delegate { get; set; }
         public virtual NSToolbarItem[] Items { get { return new NSToolbarItem[0]; } }
         public virtual NSToolbarItem[] VisibleItems { get { return Items; } }

@@ -151,8 +151,7 @@ namespace Foundation
 
     public class NSErrorException : Exception
     {
-        public NSErrorException(NSError error) : base(error.Description) { Error = error; }
-        public NSError Error { get; }
+        public NSErrorException(NSError error) : base(error.Description) { }
     }
 
     public class NSFileManager : NSObject
@@ -214,7 +213,6 @@ namespace Foundation
             get { return Uri.TryCreate(url, UriKind.Absolute, out var uri) ? Uri.UnescapeDataString(uri.AbsolutePath) : url; }
         }
 
-        public override string ToString() { return url; }
     }
 
     public class NSUrlRequest : NSObject
