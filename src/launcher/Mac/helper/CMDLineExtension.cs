@@ -82,7 +82,7 @@ namespace launcher.Mac.helper
             var dict = new Dictionary<string, string>();
             while (m.Success)
             {
-                dict.Add(m.Groups[1].Value, m.Groups[2].Value);
+                dict[m.Groups[1].Value] = m.Groups[2].Value;
                 m = m.NextMatch();
             }
             return dict;
