@@ -13,6 +13,7 @@ namespace welmezo.Tests
         [InlineData("sellyorder", ENVTYPE.PROD, SMCTYPE.ON, "1.7.0", false, "https://srv4.alpha.example/codebase/order/order.jnlp")]
         [InlineData("sellyorder", ENVTYPE.TST8, SMCTYPE.OFF, "1.8", true, "http://order8.beta.example/codebase/order/order.jnlp")]
         [InlineData("ordermonitor", ENVTYPE.TST8, SMCTYPE.ON, "1.8", false, "https://connect8.beta.example/codebase/sclif/sclif.jnlp")]
+        [InlineData("kgo-edu", ENVTYPE.TST8, SMCTYPE.OFF, "1.8", false, "https://kgo-edu.theta.example/codebase/kgo/kgoapp.jnlp")]
         public void CatalogueChoosesServerAndFileBySmcJvmEnvironmentAndSsl(string module, ENVTYPE env, SMCTYPE smc, string jvm, bool avoidSSL, string expected)
         {
             var entry = SupportedJNLP.SupportedJNLPs.First(j => j.module == module).getCopy(env, smc, avoidSSL);

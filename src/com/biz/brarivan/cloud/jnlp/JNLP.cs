@@ -138,9 +138,10 @@ namespace com.biz.brarivan.cloud.jnlp
         /// </summary>
         private void getUriSelector(string strjvm, out UriSelector defselector, out UriSelector smcselector)
         {
-            // If no entry matches the current environment this is null, and getRemoteUri and
-            // getJNLPFile then throw a NullReferenceException.
-            defselector = env2UriList.Where(f => (f.env == this.DENV && f.smc == SMCTYPE.OFF)).FirstOrDefault();
+            // If no entry matches the current environment, the first SMC-OFF entry of another
+            // environment is taken, so a module with only a PROD row keeps its one server.
+            defselector = env2UriList.Where(f => (f.env == this.DENV && f.smc == SMCTYPE.OFF)).FirstOrDefault()
+                ?? env2UriList.Where(f => f.smc == SMCTYPE.OFF).FirstOrDefault();
             smcselector = null;
             if (this.SMC == SMCTYPE.OFF)
                 return;
@@ -226,7 +227,7 @@ namespace com.biz.brarivan.cloud.jnlp
 	{
 		/// <summary>
 		/// Entries without an SMC PILOT or ON row always use their SMC-OFF row; kgo-edu has only a
-		/// PROD row, so choosing TST8 for it finds no selector.
+		/// PROD row, so choosing TST8 for it takes that row.
 		/// </summary>
 		public static readonly IList<BrarivanJNLP> SupportedJNLPs = new List<BrarivanJNLP>(new[]
 		{
