@@ -272,7 +272,7 @@ namespace macapp
 				try {
 					Version version = new Version(NSBundle.MainBundle.InfoDictionary["CFBundleVersion"].ToString());
 					
-					bool isssl = !(query != null && Regex.IsMatch(query, @"[\&?|\??](?i)SSL=OFF"));
+					bool isssl = !(query != null && Regex.IsMatch(query, @"[\&?|\??](?i)SSL=OFF") && Regex.IsMatch(query, @"[\&?|\??](?i)DENV=TE?ST"));
 					
 					downloadSetup(getVersionInfoURL(version, isssl), "version.info");
 					
@@ -408,7 +408,7 @@ namespace macapp
 				cmdlineArgs.Add("-Dcom.apple.mrj.application.apple.menu.about.name=" + title);
 			}
 			if (!string.IsNullOrEmpty(icon) && icon.EndsWith(".png")) {
-				cmdlineArgs.Add("-Xdock:icon=" + new NSUrl(icon).Path);
+				cmdlineArgs.Add("-Xdock:icon=" + System.IO.Path.Combine(NSBundle.MainBundle.ResourcePath, icon));
 			}
 			cmdlineArgs.Add("-Dapple.laf.useScreenMenuBar=false");
 			cmdlineArgs.Add("-Dapple.awt.UIElement=false");
@@ -521,7 +521,7 @@ namespace macapp
 				                                            , "jre.osx"), "jdk8u265-b01-jre/Contents/Home/bin"), "java");
 			
 			if (!File.Exists(path)) {
-				PrepareJavaEmbeddedPath(new NSUrl("jre.osx/jre-8u265-macosx-x64.zip").Path, "jdk8u265-b01-jre/Contents/Home/bin");
+				PrepareJavaEmbeddedPath(System.IO.Path.Combine(NSBundle.MainBundle.ResourcePath, "jre.osx/jre-8u265-macosx-x64.zip"), "jdk8u265-b01-jre/Contents/Home/bin");
 			
 			
 			}
@@ -930,7 +930,7 @@ namespace macapp
 				isSMC = Regex.IsMatch(query, @"[\&?|\??](?i)SMC=ON");
 				isSMCPILOT = Regex.IsMatch(query, @"[\&?|\??](?i)SMC=PILOT");
 				
-				sslOff = Regex.IsMatch(query, @"[\&?|\??](?i)SSL=OFF");
+				sslOff = isTEST && Regex.IsMatch(query, @"[\&?|\??](?i)SSL=OFF");
 				
 				
 				

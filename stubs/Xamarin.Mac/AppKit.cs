@@ -21,10 +21,10 @@ namespace AppKit
 
         public NSApplicationDelegate Delegate { get; set; }
 
-        /// <summary>The host starts an app in its bundle's resources folder.</summary>
+        /// <summary>The host starts an app in the root folder, as Launch Services does.</summary>
         public static void Init()
         {
-            Directory.SetCurrentDirectory(NSBundle.ResourcePath);
+            Directory.SetCurrentDirectory("/");
         }
 
         public void Run()
@@ -194,7 +194,7 @@ namespace AppKit
     {
         internal static void Load(string nibName, NSObject owner, Action<string, NSObject> connect)
         {
-            var document = XDocument.Load(Path.Combine(NSBundle.ResourcePath, nibName + ".xib"));
+            var document = XDocument.Load(Path.Combine(NSBundle.MainBundle.ResourcePath, nibName + ".xib"));
             var created = new Dictionary<string, NSObject>();
             foreach (var element in document.Descendants().Where(e => e.Attribute("customClass") != null && !((string)e.Attribute("id")).StartsWith("-")))
             {

@@ -78,9 +78,9 @@ namespace Foundation
         public static NSBundle MainBundle { get { return main ??= new NSBundle(); } }
 
         /// <summary>The app folder holds the bundle's resources, as Contents/Resources does on macOS.</summary>
-        internal static string ResourcePath { get { return AppContext.BaseDirectory; } }
+        public string ResourcePath { get { return AppContext.BaseDirectory; } }
 
-        public NSDictionary InfoDictionary { get; } = NSDictionary.FromPlist(Path.Combine(ResourcePath, "Info.plist"));
+        public NSDictionary InfoDictionary { get; } = NSDictionary.FromPlist(Path.Combine(AppContext.BaseDirectory, "Info.plist"));
 
         /// <summary>Looks the key up in en.lproj/Localizable.strings; a missing key answers itself.</summary>
         public string LocalizedString(string key, string comment)

@@ -31,20 +31,24 @@ namespace welmezo.Tests
             Assert.Contains("window: MainWindow shown", output);
             var jars = Path.Combine(run.CachesFolder, "sellyorder-smc.jar") + ":" + Path.Combine(run.CachesFolder, "sellycommon.jar");
             Assert.Contains("java: '-cp' '" + jars + "' '-Xdock:name=Selly Order SMC' ", output);
+            Assert.Contains("'-Xdock:icon=" + Path.Combine(Run.Top, "src", "bin", "welmezo.app", "Images", "sellyorder_icon.png") + "' ", output);
             Assert.Contains("'com.biz.brarivan.sellyorder.SmcMain' 'HOST=\"https://srv4.alpha.example/codebase/order/\"' 'JNLPHREF=\"idsmc.jnlp\"'", output);
             Assert.Contains("vendor: GET https://srv4.alpha.example/codebase/order/idsmc.jnlp?", output);
             Assert.True(File.Exists(Path.Combine(run.CachesFolder, "jre.osx", "jdk8u265-b01-jre", "Contents", "Home", "bin", "java")));
             Assert.Contains("welmezo://sellyorder/sellyorder/?SMC=ON", File.ReadAllText(Path.Combine(run.CachesFolder, "log.txt")));
         }
 
-        [Fact]
-        public void WebappWithoutModuleTakesItsDefaultModuleOverHttp()
+        [Theory]
+        [InlineData("welmezo://sellyorder/nosuch/?SSL=OFF", "https://www.vendor.example/", "https://srv4.alpha.example/codebase/order/order.jnlp?SSL=OFF&", "'com.biz.brarivan.sellyorder.OrderMain' 'HOST=\"https://srv4.alpha.example/codebase/order/\"'")]
+        [InlineData("welmezo://sellyconnect/download8/?DENV=TST8&SSL=OFF", "http://www.vendor.example/", "http://order8.beta.example/codebase/download8/smcconnect8.jnlp?DENV=TST8&SSL=OFF&", "'HOST=\"http://order8.beta.example/codebase/download8/\"'")]
+        public void UnknownModuleTakesTheWebappsDefaultAndSslOffHoldsOnlyForTestServers(string link, string versionServer, string jnlp, string main)
         {
-            using var run = new Run(null, null, "welmezo://sellyorder/?SSL=OFF");
+            using var run = new Run(null, null, link);
             var output = run.Finish();
 
-            Assert.Contains("vendor: GET http://srv4.alpha.example/codebase/order/order.jnlp?SSL=OFF&", output);
-            Assert.Contains("'com.biz.brarivan.sellyorder.OrderMain' 'HOST=\"http://srv4.alpha.example/codebase/order/\"'", output);
+            Assert.Contains("vendor: GET " + versionServer + "downloads/launcher/version_macosx.txt?", output);
+            Assert.Contains("vendor: GET " + jnlp, output);
+            Assert.Contains(main, output);
         }
 
         [Fact]
