@@ -200,8 +200,9 @@ namespace macapp
                     po.ShowsPrintPanel = true;
                     po.RunOperation();
                 }
-                catch
+                catch (Exception e)
                 {
+                    _controller.handleException(e);
                 }
             }
             
@@ -414,8 +415,9 @@ namespace macapp
 					myWebView2.MainFrame.LoadRequest(new NSUrlRequest(new NSUrl(aurl)));
 				}
             }
-            catch
+            catch (Exception e)
             {
+                handleException(e);
             }
 
 		    try
@@ -514,7 +516,7 @@ namespace macapp
             }
 						
 			ShouldCascadeWindows = false;
-			Window.SetFrame(new CGRect(10, Window.Screen.Frame.Height-10, scrnWidth, scrnHeight), true);
+			Window.SetFrame(new CGRect(10, Window.Screen.Frame.Height-10-scrnHeight, scrnWidth, scrnHeight), true);
 			
 			Window.Title = NSBundle.MainBundle.LocalizedString("action_browser_title_default", "");
 			

@@ -87,8 +87,11 @@ namespace macapp
                                               NSApplication.SharedApplication.ActivateIgnoringOtherApps(true);
                                           }
                                       }
-                                      catch
+                                      catch (Exception e)
                                       {
+                                          NSAlert nsAlert = new NSAlert { InformativeText = e.Message };
+                                          nsAlert.AddButton("OK");
+                                          nsAlert.RunModal();
                                       }
                                       finally
                                       {
