@@ -36,7 +36,7 @@ namespace macapp
 				string tK = "----";
 				// Packs the four characters into a big-endian four-char code, the Apple Event key
 				// for the direct parameter.
-				uint keyDirectObject = ((uint)((((int)tK[0]) << 24) | (((int)tK[1]) << 16) | (((int)tK[2]) << 8) | ((int)tK[3])));
+				uint keyDirectObject = (uint)(tK[0] << 24 | tK[1] << 16 | tK[2] << 8 | tK[3]);
 				// The URL string is read but not passed on; any exception from a missing parameter
 				// is swallowed.
 				var urlstring = _event.ParamDescriptorForKeyword(keyDirectObject).StringValue;

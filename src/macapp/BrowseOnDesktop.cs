@@ -110,7 +110,7 @@ namespace macapp
                         PaletteLabel = NSBundle.MainBundle.LocalizedString("action_menu_plb_ins_complain", ""),
                         ToolTip = NSBundle.MainBundle.LocalizedString("action_menu_plb_ins_complain", ""),
                         Target = this,
-                        Action = (Selector)null
+                        Action = null
                     },
                     new NSToolbarItem("comparetoolbaritem")
                     {
@@ -119,7 +119,7 @@ namespace macapp
                         PaletteLabel = NSBundle.MainBundle.LocalizedString("action_menu_plb_ins_compare_short", ""),
                         ToolTip = NSBundle.MainBundle.LocalizedString("action_menu_plb_ins_compare_short", ""),
                         Target = this,
-                        Action = (Selector)null
+                        Action = null
                     },
                     new NSToolbarItem("swaptoolbaritem")
                     {
@@ -128,7 +128,7 @@ namespace macapp
                         PaletteLabel = NSBundle.MainBundle.LocalizedString("action_menu_plb_ins_swap_short", ""),
                         ToolTip = NSBundle.MainBundle.LocalizedString("action_menu_plb_ins_swap_short", ""),
                         Target = this,
-                        Action = (Selector)null
+                        Action = null
                     }
                 };
             }
@@ -146,22 +146,22 @@ namespace macapp
             public bool CompareChecked { get; set; }
             public bool ComplainEnabled
             {
-                get { return _items[COMPLAIN_BTN].Action != (Selector) null; }
+                get { return _items[COMPLAIN_BTN].Action != null; }
             }
             public bool CompareEnabled
             {
-                get { return _items[COMPARE_BTN].Action != (Selector)null; }
+                get { return _items[COMPARE_BTN].Action != null; }
             }
             public bool SwapEnabled
             {
-                get { return _items[SWAP_BTN].Action != (Selector)null; }
+                get { return _items[SWAP_BTN].Action != null; }
             }
 
             public void setComplainEnabled(bool flag)
             {
                 if (!flag)
                 {
-                    _items[COMPLAIN_BTN].Action = (Selector) null;
+                    _items[COMPLAIN_BTN].Action = null;
                 }
                 else
                 {
@@ -172,7 +172,7 @@ namespace macapp
             {
                 if (!flag)
                 {
-                    _items[COMPARE_BTN].Action = (Selector)null;
+                    _items[COMPARE_BTN].Action = null;
                 }
                 else
                 {
@@ -183,7 +183,7 @@ namespace macapp
             {
                 if (!flag)
                 {
-                    _items[SWAP_BTN].Action = (Selector)null;
+                    _items[SWAP_BTN].Action = null;
                 }
                 else
                 {
