@@ -220,7 +220,7 @@ namespace macapp
                     };
                     nsAlert.AddButton(NSBundle.MainBundle.LocalizedString("action_menu_plb_ins_complain_send", ""));
                     nsAlert.AddButton(NSBundle.MainBundle.LocalizedString("action_menu_plb_ins_complain_cancel", ""));
-                    if (nsAlert.RunModal() != 1000) //BUTTONCLICKED_SEND
+                    if (nsAlert.RunModal() != (int)NSAlertButtonReturn.First)
                     {
                         return;
                     }

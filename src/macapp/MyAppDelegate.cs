@@ -1045,7 +1045,7 @@ namespace macapp
 				if (!alertMutex [0])
 					Monitor.Wait(alertMutex);
 			}
-			if (RESULT_YES == 1000) //BUTTONCLICKED_YES
+			if (RESULT_YES == (int)NSAlertButtonReturn.First)
 				return true;
 			return false;
 		

@@ -86,9 +86,9 @@ namespace AppKit
             {
                 var answer = Host.ReadAnswer();
                 if (answer == null)
-                    return 1000;
+                    return (int)NSAlertButtonReturn.First;
                 if (int.TryParse(answer.Trim(), out var number) && number >= 1 && number <= Math.Max(1, buttons.Count))
-                    return 999 + number;
+                    return (int)NSAlertButtonReturn.First - 1 + number;
                 Host.Print("alert: answer with a button number");
             }
         }
@@ -157,6 +157,8 @@ namespace AppKit
     }
 
     public enum NSWindowLevel { ScreenSaver = 1000 }
+
+    public enum NSAlertButtonReturn : long { First = 1000 }
 
     public class NSWindow : NSObject
     {

@@ -37,7 +37,7 @@ namespace com.biz.brarivan.cloud.beans
 				this.id = FoodAppUtils.makeInteger(id, 0);
 				this.shortName = shortName;
 				this.name = name;
-				this.flag = FoodAppUtils.makeInteger(flag, -1);
+				this.flag = FoodAppUtils.makeInteger(flag, ALLERGEN_UNCHECKED_FLAG);
 				this.info = info;
 				this.text = text;
 				this.isalba = isalba;

@@ -38,7 +38,7 @@ namespace com.biz.brarivan.cloud.transactions
 			// case LINQ to XML writes an empty element.
 			XElement root = new XElement("terminal",
 				new XElement("code", "sellyping"),
-					new XElement("serial", sellyapp.PresentationModel.getPrefString("foodapp.uuid.device", null)),
+					new XElement("serial", sellyapp.PresentationModel.getPrefString(FoodAppConstant.UUID_DEVICE, null)),
 					new XElement("appname", FoodAppUtils.getAppNameByPID(sellyapp)),
 					new XElement("versioncode", FoodAppUtils.getVersionCode(sellyapp)),
 					new XElement("versionname", FoodAppUtils.getVersionName(sellyapp)),
@@ -187,15 +187,15 @@ namespace com.biz.brarivan.cloud.transactions
 				// The remark is trimmed before writing. A whitespace-only remark is skipped by the
 				// check above.
 				complainChild.Add (new XElement ("remark", abean.ComplainRemark.Trim()));
-				isMessageCreated = isMessageCreated || true;
+				isMessageCreated = true;
 			}
 			if (complainedAttributes.Count > 0) {
 				complainChild.Add (new XElement ("attributes", complainedAttributes));
-				isMessageCreated = isMessageCreated || true;
+				isMessageCreated = true;
 			}
 			if (complainedAllergens.Count > 0) {
 				complainChild.Add (new XElement ("allergens", complainedAllergens));
-				isMessageCreated = isMessageCreated || true;
+				isMessageCreated = true;
 			}
 			return isMessageCreated;
 		}
