@@ -490,8 +490,7 @@ namespace macapp
 			nfloat scrnWidth = Window.Screen.Frame.Width * 3 / 4;
             nfloat scrnHeight = Window.Screen.Frame.Height * 3 / 4;
 
-		    NSSplitView splitView = null;
-			splitView = new BrowseOnDesktopSplitView();		    
+		    NSSplitView splitView = new BrowseOnDesktopSplitView();
 		    splitView.IsVertical = true;
 
 			myWebView1 = new WebView();

@@ -450,13 +450,10 @@ namespace macapp
 				{
 				}
 		
-				var output = "/usr/bin/";
-				if (output != null) {
-					string javawsPath = System.IO.Path.Combine(output, "javaws");
-					
-					if (File.Exists(javawsPath)) {
-						return javawsPath;
-					}
+				string javawsPath = System.IO.Path.Combine("/usr/bin/", "javaws");
+				
+				if (File.Exists(javawsPath)) {
+					return javawsPath;
 				}
 		
 				

@@ -52,8 +52,7 @@ namespace macapp
                 else
                 {
 
-                    Uri tmpUri = new Uri(new Uri(codebase), aurl);                    
-                    nextUrl = tmpUri.AbsoluteUri;
+                    nextUrl = new Uri(new Uri(codebase), aurl).AbsoluteUri;
                 }
             }
             catch

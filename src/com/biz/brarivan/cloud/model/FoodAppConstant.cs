@@ -95,9 +95,7 @@ namespace com.biz.brarivan.cloud.model
 			byte[] originalBytes = new System.Text.UTF8Encoding().GetBytes(qualifier);
 			// The result is the MD5 digest as 32 lowercase hex characters without separators. A
 			// null qualifier throws in GetBytes.
-			var hashstr = System.BitConverter.ToString(((System.Security.Cryptography.HashAlgorithm)System.Security.Cryptography.CryptoConfig.CreateFromName("MD5")).ComputeHash(originalBytes)).Replace("-", String.Empty).ToLower();
-			return hashstr;
-
+			return System.BitConverter.ToString(((System.Security.Cryptography.HashAlgorithm)System.Security.Cryptography.CryptoConfig.CreateFromName("MD5")).ComputeHash(originalBytes)).Replace("-", String.Empty).ToLower();
 		}
 	}
 }
