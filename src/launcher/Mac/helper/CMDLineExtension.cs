@@ -6,7 +6,7 @@ namespace launcher.Mac.helper
 {
     public static class CMDLineExtension
     {
-        private static readonly Regex Regex2 = new Regex(@"[?|&](\-\-[\w\.]+)=([^?|^&]+)");
+        private static readonly Regex CMDLikeParameterRegex = new Regex(@"[?|&](\-\-[\w\.]+)=([^?|^&]+)");
         
         public static String[] ParseConnect8CMDLine(this IList<string> preservedcmdargs, String[] args)
         {
@@ -15,16 +15,16 @@ namespace launcher.Mac.helper
                 return args;
             }
 
-            var tmp = 
+            var command = 
                 !String.IsNullOrEmpty(args[0]) ? args[0].Trim() : "";
 
             string path2open = null;
 
-            if ((tmp != null) && (tmp.Equals("download")))
+            if ((command != null) && (command.Equals("download")))
             {
                 path2open = "welmezo://sellyconnect/download8/?SMC=ON";
             } 
-            else if ((tmp != null) && (tmp.Equals("upload")))
+            else if ((command != null) && (command.Equals("upload")))
             {
                 path2open = "welmezo://sellyconnect/upload8/?SMC=ON";
             }
@@ -78,7 +78,7 @@ namespace launcher.Mac.helper
 
         public static IDictionary<string,string> ParseCMDLikeQueryString(this string query)
         {
-            Match m = Regex2.Match(query);
+            Match m = CMDLikeParameterRegex.Match(query);
             var dict = new Dictionary<string, string>();
             while (m.Success)
             {

@@ -6,11 +6,11 @@ namespace launcher.Mac.helper
 {
     public static class UriExtensions
     {
-        private static readonly Regex Regex1 = new Regex(@"[?|&]([\w\.]+)=([^?|^&]+)");
+        private static readonly Regex QueryParameterRegex = new Regex(@"[?|&]([\w\.]+)=([^?|^&]+)");
 
         public static IDictionary<string,string> ParseQueryString(this Uri uri)
         {
-            Match m = Regex1.Match(uri.PathAndQuery);
+            Match m = QueryParameterRegex.Match(uri.PathAndQuery);
             var dict = new Dictionary<string,string>();
             while (m.Success)
             {
