@@ -33,10 +33,10 @@ namespace macapp
 		public void handleGetURLEvent(NSAppleEventDescriptor _event, NSAppleEventDescriptor replyEvent) 
 		{
 			try {
-				string tK = "----";
+				string keydesc = "----";
 				// Packs the four characters into a big-endian four-char code, the Apple Event key
 				// for the direct parameter.
-				uint keyDirectObject = (uint)(tK[0] << 24 | tK[1] << 16 | tK[2] << 8 | tK[3]);
+				uint keyDirectObject = (uint)(keydesc[0] << 24 | keydesc[1] << 16 | keydesc[2] << 8 | keydesc[3]);
 				// The URL string is read but not passed on; any exception from a missing parameter
 				// is swallowed.
 				var urlstring = _event.ParamDescriptorForKeyword(keyDirectObject).StringValue;

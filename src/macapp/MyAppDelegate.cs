@@ -70,7 +70,7 @@ namespace macapp
 
 				writeLog("handleGetURLEvent:withReplyEvent: " + key + " / " + appCMD);
 		
-				myrunGUI(new string[]{ appCMD });
+				runLauncher(new string[]{ appCMD });
 			
 			} catch
 			{
@@ -116,7 +116,7 @@ namespace macapp
 
 
 				writeLog("DidFinishLaunching:withNSNotification: " + acmdargs);
-				myrunGUI(cmdlineargs.ToArray());
+				runLauncher(cmdlineargs.ToArray());
 			
 			} catch
 			{
@@ -160,7 +160,7 @@ namespace macapp
 		
 		}
 		
-		private void myrunGUI(string[] args)
+		private void runLauncher(string[] args)
 		{
 			if (_uiScheduler == null)
 				_uiScheduler = TaskScheduler.FromCurrentSynchronizationContext();
@@ -171,7 +171,7 @@ namespace macapp
 
 			Task.Factory.StartNew(delegate {
 				try {
-					myrunASYNC0(args);
+					runLauncherLocked(args);
 					return 1;
 		
 				} catch (Exception ex)
@@ -193,12 +193,12 @@ namespace macapp
 		
 		}
 		
-		private void myrunASYNC0(string[] args)
+		private void runLauncherLocked(string[] args)
 		{
 			try {
 				using (FileStream syncFile = new FileStream(System.IO.Path.Combine(System.IO.Path.Combine(NSFileManager.DefaultManager.GetUrls(NSSearchPathDirectory.CachesDirectory, NSSearchPathDomain.User)[0].Path, "welmezo"), "lock.dat"), FileMode.OpenOrCreate, FileAccess.ReadWrite
 				                                               , FileShare.None)) {
-					myrunASYNC1(args);
+					launchModule(args);
 				
 					
 				
@@ -215,7 +215,7 @@ namespace macapp
 		}
 		
 		
-		private void myrunASYNC1(string[] args)
+		private void launchModule(string[] args)
 		{
 			
 			try {
@@ -223,8 +223,8 @@ namespace macapp
 
 				string jnlpuri = null;
 				string jvmpath = null;
-				string jnlpFileNameWebApp = null;
 				string jnlpFileNameWeb = null;
+				string jnlpIdFile = null;
 
 				string language = null;
 				string region = null;
@@ -332,7 +332,7 @@ namespace macapp
 						jnlpcachekey += calendar.GetWeekOfYear(DateTime.Now, dtfi.CalendarWeekRule, dtfi.FirstDayOfWeek);
 						query += (query.StartsWith("?") ? "&" : "?") + "jnlpstmp=" + jnlpcachekey;
 					}
-					jnlpuri = downloadJNLP(jnlpmodule, query, out jnlpFileNameWeb, out jnlpFileNameWebApp);
+					jnlpuri = downloadJNLP(jnlpmodule, query, out jnlpIdFile, out jnlpFileNameWeb);
 		
 		
 		
@@ -346,7 +346,7 @@ namespace macapp
 							startJavaEmbedded(jvmpath, aquireUsedJars4EmbeddedStart(jnlpmodule.getRemoteUri(defJVM).AbsoluteUri, jnlpuri, out knownJarmainclass, out knownJartitle), aquireParameters4EmbeddedStart(jnlpmodule.getRemoteUri(defJVM).AbsoluteUri, jnlpuri, passedCommands), knownJarmainclass, jnlpmodule.icon, knownJartitle);
 							
 						}
-						downloadJNLP1(jnlpmodule.getRemoteUri(defJVM).AbsoluteUri + jnlpFileNameWeb, query, jnlpFileNameWebApp);
+						downloadJNLPFile(jnlpmodule.getRemoteUri(defJVM).AbsoluteUri + jnlpIdFile, query, jnlpFileNameWeb);
 		
 		
 						return;
@@ -553,7 +553,7 @@ namespace macapp
 		
 		public string downloadJNLP(BrarivanJNLP jnlpmodule, string query, out string id, out string jnlpFileNameWeb)
 		{
-			jnlpFileNameWeb = downloadJNLP0(jnlpmodule.getRemoteUri(defJVM).AbsoluteUri + jnlpmodule.getJNLPFile(defJVM), query, "jnlp." + jnlpmodule.module);
+			jnlpFileNameWeb = downloadJNLPToCache(jnlpmodule.getRemoteUri(defJVM).AbsoluteUri + jnlpmodule.getJNLPFile(defJVM), query, "jnlp." + jnlpmodule.module);
 			id = null;
 			if (jnlpFileNameWeb == null) {
 				return null;
@@ -626,7 +626,7 @@ namespace macapp
 		
 		}
 		
-		private string downloadJNLP0(string jnlpuri, string jnlpparams, string jnlpname)
+		private string downloadJNLPToCache(string jnlpuri, string jnlpparams, string jnlpname)
 		{
 			if (jnlpparams == null || jnlpparams.Trim().Length <= 0)
 				jnlpparams = "";
@@ -664,7 +664,7 @@ namespace macapp
 			}
 		
 			
-			downloadJNLP1(jnlpuri, jnlpparams, jnlpFileNameWeb);
+			downloadJNLPFile(jnlpuri, jnlpparams, jnlpFileNameWeb);
 		
 			
 		
@@ -674,7 +674,7 @@ namespace macapp
 		}
 		
 		
-		private void downloadJNLP1(string jnlpuri, string jnlpparams, string jnlpFileNameWeb)
+		private void downloadJNLPFile(string jnlpuri, string jnlpparams, string jnlpFileNameWeb)
 		{
 			
 			DownloadFile(jnlpuri + jnlpparams, jnlpFileNameWeb);
@@ -810,8 +810,8 @@ namespace macapp
 			aurl = null;
 			NSFileManager nsFileManager = NSFileManager.DefaultManager;
 			string appfolder = System.IO.Path.Combine(nsFileManager.GetUrls(NSSearchPathDirectory.CachesDirectory, NSSearchPathDomain.User)[0].Path, "welmezo");
-			string sfile1 = System.IO.Path.Combine(appfolder, infofilename);
-			if (readFromStatusInfoFile(sfile1, out aurl)) {
+			string infofile = System.IO.Path.Combine(appfolder, infofilename);
+			if (readFromStatusInfoFile(infofile, out aurl)) {
 				return true;
 			}
 			return false;
@@ -822,9 +822,9 @@ namespace macapp
 		
 			string appfolder = System.IO.Path.Combine(nsFileManager.GetUrls(NSSearchPathDirectory.CachesDirectory, NSSearchPathDomain.User)[0].Path, "welmezo");
 
-			string sfile1 = System.IO.Path.Combine(appfolder, infofilename);
-			if (File.Exists(sfile1)) {
-				File.Delete(sfile1);
+			string infofile = System.IO.Path.Combine(appfolder, infofilename);
+			if (File.Exists(infofile)) {
+				File.Delete(infofile);
 			}
 		}
 		
@@ -1021,7 +1021,7 @@ namespace macapp
 		private bool askUsr4Update(string msgid, string oktxtid, string canceltxtid)
 		{
 			
-			nint RESULT_YES = -1;
+			nint result = -1;
 			bool[] alertMutex = new bool[1];
 
 			Task.Factory.StartNew(() => {
@@ -1031,7 +1031,7 @@ namespace macapp
 		
 				nsAlert.AddButton(NSBundle.MainBundle.LocalizedString(oktxtid, ""));
 				nsAlert.AddButton(NSBundle.MainBundle.LocalizedString(canceltxtid, ""));
-				RESULT_YES = nsAlert.RunModal();
+				result = nsAlert.RunModal();
 				lock (alertMutex) {
 					alertMutex [0] = true;
 					Monitor.PulseAll(alertMutex);
@@ -1042,7 +1042,7 @@ namespace macapp
 				if (!alertMutex [0])
 					Monitor.Wait(alertMutex);
 			}
-			if (RESULT_YES == (int)NSAlertButtonReturn.First)
+			if (result == (int)NSAlertButtonReturn.First)
 				return true;
 			return false;
 		
@@ -1244,8 +1244,8 @@ namespace macapp
 			}
 			
 			
-			foreach (string prnvedarg in preservedcmdargs) {
-				pcommands.Add(prnvedarg);
+			foreach (string preservedarg in preservedcmdargs) {
+				pcommands.Add(preservedarg);
 			}
 			return pcommands;
 		
