@@ -257,7 +257,7 @@ namespace macapp
                         _splitView.SetPositionOfDivider(_splitView.Frame.Width/2.0f, 0);
                     }
                     _splitView.AdjustSubviews();
-                    _controller.refreshPRDActions1();
+                    _controller.refreshPRDActions();
                 }
                 catch
                 {
@@ -363,7 +363,7 @@ namespace macapp
             _prdid = null;
 		    reloadThread2 = null;
 
-            var _clearComparisonOnLoad = false;
+            var clearComparisonOnLoad = false;
             try
             {
                 if ((!String.IsNullOrWhiteSpace(ausr)) && (!"usr".Equals(ausr)))
@@ -387,7 +387,7 @@ namespace macapp
             try
             {
                 string atmpprdid = null;
-                refreshPRDActions(new Uri(aurl), out atmpprdid, out _clearComparisonOnLoad);
+                refreshPRDActions(new Uri(aurl), out atmpprdid, out clearComparisonOnLoad);
                 if (!String.IsNullOrWhiteSpace(atmpprdid))
                 {
                     aurl = aurl.Replace("PrinsPrintServlet/prins_datasheet_all.jsp",
@@ -398,14 +398,14 @@ namespace macapp
             {
             }
                         
-            if (myWebView2.Hidden == _clearComparisonOnLoad)
+            if (myWebView2.Hidden == clearComparisonOnLoad)
 		    {
 		        ((BrowseOnDesktopToolbar)Window.Toolbar).compare(null);
             }
 
             try
             {
-                if (!_clearComparisonOnLoad)
+                if (!clearComparisonOnLoad)
 				{
 					myWebView1.MainFrame.LoadRequest(new NSUrlRequest(new NSUrl(aurl)));
 					((BrowseOnDesktopToolbar)Window.Toolbar).CompareChecked = false;
@@ -422,9 +422,9 @@ namespace macapp
 
 		    try
 		    {
-		        if (!_clearComparisonOnLoad)
+		        if (!clearComparisonOnLoad)
 		        {
-		            refreshPRDActions(new Uri(aurl), out _prdid, out _clearComparisonOnLoad);
+		            refreshPRDActions(new Uri(aurl), out _prdid, out clearComparisonOnLoad);
 		        }
 		    }
 		    catch
@@ -565,12 +565,12 @@ namespace macapp
                 );
         }
 
-		private bool refreshPRDActions1()
+		private bool refreshPRDActions()
 		{
 		    try
 		    {
-		        bool tmp;
-		        return refreshPRDActions(myWebView1.MainFrameUrl, out _prdid, out tmp);
+		        bool comparingPrds;
+		        return refreshPRDActions(myWebView1.MainFrameUrl, out _prdid, out comparingPrds);
 		    }
 		    catch
 		    {

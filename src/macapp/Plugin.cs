@@ -67,22 +67,22 @@ namespace macapp
             bool[] alertMutex = new Boolean[1];
             Task.Factory.StartNew(() => {
                                       
-                                      BrowseOnDesktopController mainWindowController = BrowseOnDesktopController.currentInstance();
+                                      BrowseOnDesktopController browserController = BrowseOnDesktopController.currentInstance();
                                       try
                                       {
-                                          if (mainWindowController == null)
+                                          if (browserController == null)
                                           {
-                                              mainWindowController = BrowseOnDesktopController.instance(nextUrl, 
+                                              browserController = BrowseOnDesktopController.instance(nextUrl, 
                                                   ausr, apwd, _uiScheduler);
-                                              mainWindowController.Window.MakeKeyAndOrderFront(_nsobject);
-                                              mainWindowController.Window.WillClose += 
+                                              browserController.Window.MakeKeyAndOrderFront(_nsobject);
+                                              browserController.Window.WillClose += 
                                                   (object sender, EventArgs e) => {
-                                                      mainWindowController.release();
+                                                      browserController.release();
                                                   };
                                           }
                                           else
                                           {
-                                              mainWindowController.browse(nextUrl, ausr, apwd);
+                                              browserController.browse(nextUrl, ausr, apwd);
                                               NSApplication.SharedApplication.ActivateIgnoringOtherApps(true);
                                           }
                                       }
